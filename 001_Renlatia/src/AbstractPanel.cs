@@ -1,0 +1,50 @@
+using DG.Tweening;
+using Rewired;
+using UnityEngine;
+
+/// <summary>
+/// Fades the CanvasGroup in and out over 0.2 s, starting hidden.
+/// </summary>
+public class AbstractPanel : MonoBehaviour
+{
+    protected Player playerInput;
+    protected CanvasGroup canvasGroup;
+    
+    private void Awake()
+    {
+        canvasGroup = GetComponent<CanvasGroup>();
+        canvasGroup.alpha = 0;
+    }
+    
+    public void Activate(Player playerInput)
+    {
+        this.playerInput = playerInput;
+        
+        // The object is turned on before the fade, since fading out turns it off.
+        gameObject.SetActive(true);
+        TransitionIn();
+    }
+
+    public void Deactivate()
+    {
+        TransitionOut();
+    }
+    
+    protected virtual void TransitionIn()
+    {
+        canvasGroup.DOFade(1, 0.2f).Play();
+    }
+
+    /// <summary>
+    /// A TransitionIn started before this fade ends does not stop the OnComplete deactivation.
+    /// </summary>
+    protected virtual void TransitionOut()
+    {
+        canvasGroup.DOFade(0, 0.2f).Play().OnComplete(OnTransitionOutComplete);
+    }
+
+    protected virtual void OnTransitionOutComplete()
+    {
+        gameObject.SetActive(false);
+    }
+}

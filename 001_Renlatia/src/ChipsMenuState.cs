@@ -1,0 +1,31 @@
+/// <summary>
+/// From Chips, button 41 moves right to Inventory.
+/// </summary>
+public class ChipsMenuState : AbstractResumeGameMenuState
+{
+    public override void begin()
+    {
+        base.begin();
+    }
+
+    public override void update(float deltaTime)
+    {
+        base.update(deltaTime);
+        // This runs after the base check, so a resume pressed in the same frame changes state
+        // first and this check can still change it again.
+        ProcessAdvanceableInput();
+    }
+
+    public override void end()
+    {
+        base.end();
+    }
+    
+    private void ProcessAdvanceableInput()
+    {
+        if (_context.playerInput.GetButtonDown(41))
+        {
+            _machine.changeState<InventoryMenuState>();
+        }
+    }
+}

@@ -1,0 +1,30 @@
+/// <summary>
+/// From Map, button 40 moves left to Inventory.
+/// </summary>
+public class MapMenuState : AbstractResumeGameMenuState
+{
+    public override void begin()
+    {
+        base.begin();
+    }
+
+    public override void update(float deltaTime)
+    {
+        base.update(deltaTime);
+        // Runs after the base resume check in the same frame.
+        ProcessAdvanceableInput();
+    }
+
+    public override void end()
+    {
+        base.end();
+    }
+
+    private void ProcessAdvanceableInput()
+    {
+        if (_context.playerInput.GetButtonDown(40))
+        {
+            _machine.changeState<InventoryMenuState>();
+        }
+    }
+}

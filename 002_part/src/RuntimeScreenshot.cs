@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+public class RuntimeScreenshot : MonoBehaviour
+{
+  [SerializeField] private RenderTexture renderTexture;
+
+  /// <summary>
+  /// The counter suffixes filenames; SnapMultiple bumps it once per set so all cameras share the
+  /// number, and the F9 path never bumps it, so those files overwrite.
+  /// </summary>
+  int iterationCount;
+
+  private void LateUpdate()
+  {
+    if (Input.GetKeyDown(KeyCode.F9))
+    {
+      TakeScreenshot(Camera.main);
+    }
+  }
+
+  public void Snap(Camera cam)
+  {
+    TakeScreenshot(cam);
+    iterationCount += 1;
+  }
+
+  public void SnapMultiple(List<Camera> cameras)
+  {
+    foreach (var cam in cameras)
+    {
+      TakeScreenshot(cam);
+    }
+
+    iterationCount += 1;
+  }
+
+  private void TakeScreenshot(Camera cam)
+  {
+    // The camera keeps rendering into this texture afterwards.
+    cam.targetTexture = renderTexture;
+
+    RenderTexture activeRenderTexture = RenderTexture.active;
+    // ReadPixels reads from the active render texture, so it is swapped in and then restored.
+    RenderTexture.active = cam.targetTexture;
+
+    cam.Render();
+
+    Texture2D Image = new Texture2D(cam.targetTexture.width, cam.targetTexture.height);
+    Image.ReadPixels(new Rect(0, 0, cam.targetTexture.width, cam.targetTexture.height), 0, 0);
+    Image.Apply();
+
+    RenderTexture.active = activeRenderTexture;
+
+    byte[] bytes = Image.EncodeToPNG();
+    // Texture2D is not garbage collected on its own, so each capture destroys it.
+    Destroy(Image);
+
+    var filename = cam.name.ToLower() + "-" + iterationCount;
+
+    File.WriteAllBytes("C:/Users/user/Documents/Projects/Unity/Renlatia - KitBash/Build/Share/png/" + filename + ".png", bytes);
+  }
+}

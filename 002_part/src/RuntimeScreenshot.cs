@@ -5,6 +5,7 @@ using UnityEngine;
 public class RuntimeScreenshot : MonoBehaviour
 {
   [SerializeField] private RenderTexture renderTexture;
+  [SerializeField] private string folder = "C:/Users/user/Documents/Projects/Unity/Renlatia - KitBash/Build/Share/png/";
 
   /// <summary>
   /// The counter suffixes filenames; SnapMultiple bumps it once per set so all cameras share the
@@ -59,6 +60,6 @@ public class RuntimeScreenshot : MonoBehaviour
 
     var filename = cam.name.ToLower() + "-" + iterationCount;
 
-    File.WriteAllBytes("C:/Users/user/Documents/Projects/Unity/Renlatia - KitBash/Build/Share/png/" + filename + ".png", bytes);
+    File.WriteAllBytes(folder + filename + ".png", bytes);
   }
 }

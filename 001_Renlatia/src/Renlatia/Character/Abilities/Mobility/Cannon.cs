@@ -1,4 +1,3 @@
-using Renlatia.Events;
 using Opsive.UltimateCharacterController.Character.Abilities;
 using Opsive.UltimateCharacterController.Events;
 using UnityEngine;

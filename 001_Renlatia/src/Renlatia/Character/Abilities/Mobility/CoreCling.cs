@@ -30,8 +30,8 @@ namespace Renlatia.Character.Abilities.Mobility
         public override void Awake()
         {
             base.Awake();
-            // Traversable layers only, triggers ignored, with a 0.1 s timeout.
-            patternRaycaster = new PatternRaycaster(GetTraversableMask(), QueryTriggerInteraction.Ignore, true, customTimeoutLength: 0.1f);
+            // Traversable layers only, triggers ignored, debug rays drawn for 0.1 s.
+            patternRaycaster = new PatternRaycaster(GetTraversableMask(), QueryTriggerInteraction.Ignore, true, debugDrawTime: 0.1f);
             coreClingHelper = new CoreClingHelper(locomotor.groundToBodyOffset, GetTraversableMask());
         }
 

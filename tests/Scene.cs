@@ -1,4 +1,5 @@
 using System.Linq;
+using Opsive.UltimateCharacterController.Character;
 using UnityEngine;
 using Xunit;
 
@@ -9,11 +10,12 @@ public static class Scene
 {
     public static void Load(string name) => Program.Start(name);
 
+    /// <summary>Runs the commands; returns the last line printed.</summary>
     public static string Run(params string[] commands) => commands.Select(Program.Run).LastOrDefault(o => o != null);
-
-    public static void Frames(int n) => Program.Run("frames " + n);
 
     public static GameObject Find(string path) => Program.Find(path);
 
-    public static T Get<T>(string path) => Find(path).GetComponent<T>();
+    public static UltimateCharacterLocomotion Hero => Find("Renlatia").GetComponent<UltimateCharacterLocomotion>();
+
+    public static string Ui => Program.Status().Split(' ').First(w => w.StartsWith("ui=")).Substring(3);
 }

@@ -132,10 +132,9 @@ namespace Opsive.UltimateCharacterController.Character
         public bool SingleCast(Vector3 direction, Vector3 offset, int layers, ref RaycastHit result) =>
             Physics.Raycast(transform.position + offset, direction, out result, m_Radius + direction.magnitude, layers, QueryTriggerInteraction.Ignore);
 
-        /// <summary>One motor step: input, abilities, forces and gravity, then the move with collisions and grounding.</summary>
-        private void FixedUpdate()
+        /// <summary>Reads the input and runs the abilities: input and automatic starts and stops, then Update.</summary>
+        private void Update()
         {
-            float ts = TimeScale, dt = Time.deltaTime;
             bool hasInput = handler != null && handler.enabled;
             RawInputVector = hasInput ? handler.GetInputVector() : Vector2.zero;
             InputVector = m_MovementType != null ? m_MovementType.GetInputVector(RawInputVector) : RawInputVector;
@@ -146,7 +145,12 @@ namespace Opsive.UltimateCharacterController.Character
                 else if (a.IsActive && a.StopType == Ability.AbilityStopType.Automatic && a.CanStopAbility()) TryStopAbility(a);
             }
             foreach (var a in m_Abilities.Where(a => a.Enabled)) { if (a.IsActive) a.Update(); else a.InactiveUpdate(); }
+        }
 
+        /// <summary>One motor step: rotation, forces and gravity, the abilities' position changes, then the move.</summary>
+        private void FixedUpdate()
+        {
+            float ts = TimeScale, dt = Time.deltaTime;
             float yaw = m_MovementType?.GetDeltaYawRotation(InputVector.x, InputVector.y, 0, 0) ?? 0;
             if (yaw != 0) transform.rotation = Quaternion.AngleAxis(yaw, Up) * transform.rotation;
             foreach (var a in m_Abilities.Where(a => a.IsActive)) a.UpdateRotation();
@@ -207,6 +211,7 @@ namespace Opsive.UltimateCharacterController.Character
                     if (GravityForce < 0) GravityForce = 0;
                 }
             }
+            if (Grounded && !wasGrounded) externalForce = Vector3.ProjectOnPlane(externalForce, gravityDirection);
             bool moving = Vector3.ProjectOnPlane(moved, gravityDirection).magnitude > 1e-3f;
             if (Grounded != wasGrounded) EventHandler.ExecuteEvent(gameObject, "OnCharacterGrounded", Grounded);
             if (moving != Moving) { Moving = moving; EventHandler.ExecuteEvent(gameObject, "OnCharacterMoving", moving); }

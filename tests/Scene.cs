@@ -17,5 +17,8 @@ public static class Scene
 
     public static UltimateCharacterLocomotion Hero => Find("Renlatia").GetComponent<UltimateCharacterLocomotion>();
 
+    public static void Near(Vector3 expected, Vector3 actual, float within = 0.01f) =>
+        Assert.True(Vector3.Distance(expected, actual) < within, $"expected {expected}, got {actual}");
+
     public static string Ui => Program.Status().Split(' ').First(w => w.StartsWith("ui=")).Substring(3);
 }

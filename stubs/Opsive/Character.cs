@@ -158,6 +158,7 @@ namespace Opsive.UltimateCharacterController.Character
             var acceleration = Grounded ? m_MotorAcceleration : m_MotorAirborneAcceleration;
             float damping = Grounded ? m_MotorDamping : m_MotorAirborneDamping;
             MotorThrottle = (MotorThrottle + transform.right * (InputVector.x * acceleration.x * 0.1f * ts)) / (1 + damping * ts);
+            if (MotorThrottle.sqrMagnitude < 1e-8f) MotorThrottle = Vector3.zero;
             for (int i = pendingForces.Count - 1; i >= 0; i--)
             {
                 externalForce += pendingForces[i].force;

@@ -159,7 +159,7 @@ public static class SceneBuilder
         var triggers = Make("Triggers", go.transform, Vector3.zero).transform;
         var body = Box("BodyBoxCollider", triggers, Vector3.zero, Vector3.one * size * 1.6f, controllable ? 31 : 0, true);
         Box("AboveBoxCollider", triggers, new Vector3(0, size * 1.1f, 0), new Vector3(size * 1.2f, size * 0.4f, size * 1.2f), 0, true);
-        Box("BelowBoxCollider", triggers, new Vector3(0, -size * 1.1f, 0), new Vector3(size * 1.2f, size * 0.4f, size * 1.2f), 0, true);
+        Box("BelowBoxCollider", triggers, new Vector3(0, -size * 0.8f, 0), new Vector3(size * 1.2f, size * 0.4f, size * 1.2f), 0, true);
         foreach (Transform trigger in triggers) trigger.gameObject.AddComponent<AbilityColliderTrigger>();
 
         var types = new List<Type> { typeof(AntennaDirector), typeof(EyeDirector), typeof(HipsDirector) };

@@ -50,14 +50,27 @@ namespace Opsive.UltimateCharacterController.Character
         [SerializeField] float m_GravityMagnitude = 9.81f;
 
         readonly List<(Vector3 force, int frames)> pendingForces = new List<(Vector3, int)>();
-        Vector3 externalForce, gravityDirection = Vector3.down;
+        Vector3 externalForce, velocity, gravityDirection = Vector3.down;
+        bool moving;
         UltimateCharacterLocomotionHandler handler;
         readonly CharacterLayerManager layers = new CharacterLayerManager();
 
         public Vector3 MotorAirborneAcceleration { get => m_MotorAirborneAcceleration; set => m_MotorAirborneAcceleration = value; }
         public bool Grounded { get; private set; }
         public bool Moving { get; private set; }
-        public Vector3 Velocity { get; set; }
+        /// <summary>Set outside the motor step, the velocity replaces the motor's throttle and external forces.</summary>
+        public Vector3 Velocity
+        {
+            get => velocity;
+            set
+            {
+                velocity = value;
+                if (moving) return;
+                MotorThrottle = Vector3.zero;
+                pendingForces.Clear();
+                externalForce = value * Time.fixedDeltaTime;
+            }
+        }
         public float GravityForce { get; set; }
         public Vector3 GravityDirection { get => gravityDirection; set => gravityDirection = value.normalized; }
         public Vector3 Up => transform.up;
@@ -168,10 +181,11 @@ namespace Opsive.UltimateCharacterController.Character
             if (UseGravity && !Grounded) GravityForce -= m_GravityMagnitude * 0.001f * ts;
             var displacement = (MotorThrottle + externalForce - gravityDirection * GravityForce) * ts;
             externalForce /= 1 + m_ExternalForceDamping * ts;
-            Velocity = dt > 0 ? displacement / dt : Vector3.zero;
-
+            moving = true;
+            velocity = dt > 0 ? displacement / dt : Vector3.zero;
             foreach (var a in m_Abilities.Where(a => a.IsActive)) a.UpdatePosition();
-            Move(Velocity * dt);
+            moving = false;
+            Move(velocity * dt);
         }
 
         void Move(Vector3 displacement)
@@ -213,9 +227,9 @@ namespace Opsive.UltimateCharacterController.Character
                 }
             }
             if (Grounded && !wasGrounded) externalForce = Vector3.ProjectOnPlane(externalForce, gravityDirection);
-            bool moving = Vector3.ProjectOnPlane(moved, gravityDirection).magnitude > 1e-3f;
+            bool isMoving = Vector3.ProjectOnPlane(moved, gravityDirection).magnitude > 1e-3f;
             if (Grounded != wasGrounded) EventHandler.ExecuteEvent(gameObject, "OnCharacterGrounded", Grounded);
-            if (moving != Moving) { Moving = moving; EventHandler.ExecuteEvent(gameObject, "OnCharacterMoving", moving); }
+            if (isMoving != Moving) { Moving = isMoving; EventHandler.ExecuteEvent(gameObject, "OnCharacterMoving", isMoving); }
         }
 
         static Vector3 Block(Vector3 force, Vector3 normal)

@@ -111,7 +111,7 @@ public static class SceneBuilder
         Box("LowerGround", level, new Vector3(-24, -10.5f, 0), new Vector3(32, 1, 4), 8);
         Box("LowCeiling", level, new Vector3(4, 1.3f, 0), new Vector3(2, 0.5f, 4), 8);
         Box("HighCeiling", level, new Vector3(-5, 3.05f, 0), new Vector3(2, 0.5f, 4), 8);
-        Box("Slope", level, new Vector3(-26, -10.2f, 0), new Vector3(6, 1, 4), 8, false, 20);
+        Box("Slope", level, new Vector3(-26, -10.2f, 0), new Vector3(6, 1, 4), 8, false, -20);
         Box("BashTarget", level, new Vector3(-2, 1.7f, 0), new Vector3(1, 1, 4), 15, true);
 
         var hero = Character("Renlatia", new Vector3(0, 0.5f, 0), 0.5f, false,

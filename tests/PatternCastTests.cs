@@ -1,0 +1,99 @@
+using UnityEngine;
+using Xunit;
+
+public class PatternCastTests
+{
+    static readonly PatternRaycaster raycaster = new PatternRaycaster(1 << 8, QueryTriggerInteraction.Ignore);
+
+    static void Boxes(params (Vector3 min, Vector3 max)[] boxes)
+    {
+        Engine.Unload();
+        foreach (var (min, max) in boxes)
+        {
+            var go = new GameObject("Box", typeof(BoxCollider)) { layer = 8 };
+            go.transform.position = (min + max) / 2;
+            go.GetComponent<BoxCollider>().size = max - min;
+        }
+    }
+
+    static HookCastHitInfo Hook() => raycaster.HookCast(Vector3.zero, Vector3.right, Vector3.down, 1, 1, 1, 1);
+
+    [Fact]
+    public void HookCastFindsTheWallAheadWithItsShank()
+    {
+        Boxes((new Vector3(0.5f, -2, -1), new Vector3(1.5f, 2, 1)));
+        var hit = Hook();
+        Assert.True(hit.IsHitShank);
+        Assert.Equal(0.5f, hit.HitShank.distance, 4);
+        Assert.Equal(Vector3.left, hit.HitShank.normal);
+    }
+
+    [Fact]
+    public void HookCastBitesTheSideOfALedgeItWalksOff()
+    {
+        Boxes((new Vector3(-5, -5, -1), new Vector3(0.5f, -0.5f, 1)));
+        var hit = Hook();
+        Assert.False(hit.IsHitShank || hit.IsHitBend || hit.IsHitGap);
+        Assert.True(hit.IsHitBite);
+        Assert.Equal(new Vector3(0.5f, -1, 0), hit.HitBite.point);
+        Assert.Equal(Vector3.right, hit.HitBite.normal);
+    }
+
+    [Fact]
+    public void HookCastFindsTheGapUnderAThinPlatformAndMissesInTheOpen()
+    {
+        Boxes((new Vector3(-5, -0.6f, -1), new Vector3(0.5f, -0.5f, 1)));
+        var hit = Hook();
+        Assert.False(hit.IsHitShank || hit.IsHitBend || hit.IsHitBite);
+        Assert.True(hit.IsHitGap);
+        Assert.Equal(new Vector3(0, -0.6f, 0), hit.HitGap.point);
+
+        Boxes();
+        hit = Hook();
+        Assert.False(hit.IsHitShank || hit.IsHitBend || hit.IsHitBite || hit.IsHitGap);
+    }
+
+    [Fact]
+    public void SplitCastReportsTheDirectionAsRightAndTheReverseAsLeft()
+    {
+        Boxes((new Vector3(2, -1, -1), new Vector3(3, 1, 1)));
+        var hit = raycaster.SplitCast(Vector3.zero, Vector3.right * 5, 3);
+        Assert.True(hit.IsHitRight);
+        Assert.False(hit.IsHitLeft);
+        Assert.Equal(2f, hit.HitRight.distance, 4);
+        hit = raycaster.SplitCast(Vector3.zero, Vector3.left, 3);
+        Assert.True(hit.IsHitLeft && !hit.IsHitRight);
+    }
+
+    [Fact]
+    public void StepCastKeepsTheLastHitBeforeTheFloorRunsOut()
+    {
+        Boxes((new Vector3(1, -1, -1), new Vector3(5, 0, 1)));
+        var hit = raycaster.StepCast(new Vector3(0, 1, 0), Vector3.right, 10, Vector3.down, 2, 5);
+        Assert.True(hit.HasHit);
+        Assert.True(hit.IsInterrupted);
+        Assert.Equal(new Vector3(4, 0, 0), hit.LastValidHit.point);
+
+        Boxes((new Vector3(1, -1, -1), new Vector3(20, 0, 1)));
+        hit = raycaster.StepCast(new Vector3(0, 1, 0), Vector3.right, 10, Vector3.down, 2, 5);
+        Assert.True(hit.HasHit && !hit.IsInterrupted);
+        Assert.Equal(new Vector3(8, 0, 0), hit.LastValidHit.point);
+
+        Boxes();
+        hit = raycaster.StepCast(new Vector3(0, 1, 0), Vector3.right, 10, Vector3.down, 2, 5);
+        Assert.False(hit.HasHit || hit.IsInterrupted);
+    }
+
+    [Fact]
+    public void TrajectCastFindsWhereAThrowLandsOrMisses()
+    {
+        Boxes((new Vector3(-10, -1, -1), new Vector3(10, 0, 1)));
+        var hit = raycaster.TrajectCast(new Vector3(0, 5, 0), new Vector3(1, 0, 0), new Vector3(0, -10, 0));
+        Assert.True(hit.IsHit);
+        Assert.Equal(0f, hit.Hit.point.y, 4);
+        Assert.InRange(hit.Hit.point.x, 0.5f, 1.5f);
+
+        Boxes();
+        Assert.False(raycaster.TrajectCast(new Vector3(0, 5, 0), new Vector3(1, 0, 0), new Vector3(0, -10, 0)).IsHit);
+    }
+}

@@ -64,7 +64,7 @@ public static class Program
                 case "axis" when words.Length == 3 && Axes.Contains(words[1]) && float.TryParse(words[2], out var v):
                     Input().SetAction(words[1], v);
                     return null;
-                case "show" when words.Length == 2: return Show(words[1]);
+                case "show" when words.Length >= 2: return Show(line.Trim().Substring(4).Trim());
             }
         }
         catch (Exception e) when (e is ArgumentException)

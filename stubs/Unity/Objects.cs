@@ -142,7 +142,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool isEnabled = true;
+        [SerializeField] bool isEnabled = true;
         public bool enabled
         {
             get => isEnabled;
@@ -255,9 +255,10 @@ namespace UnityEngine
     {
         public static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
-            for (var t = type; t != null && t != typeof(object) && t.Namespace != "UnityEngine"; t = t.BaseType)
+            for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true)))
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsDefined(typeof(SerializeField), true)
+                        || t.Namespace != "UnityEngine" && (f.IsPublic || f.IsDefined(typeof(SerializeReference), true))))
                         yield return f;
         }
 

@@ -18,16 +18,16 @@ namespace UnityEngine
 
     public abstract class Collider : Component
     {
-        public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
+        [field: SerializeField] public bool enabled { get; set; } = true;
+        [field: SerializeField] public bool isTrigger { get; set; }
         internal abstract bool Raycast(Vector3 origin, Vector3 dir, out float distance, out Vector3 normal);
         internal abstract (Vector3 min, Vector3 max) Bounds();
     }
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
+        [field: SerializeField] public Vector3 center { get; set; }
+        [field: SerializeField] public Vector3 size { get; set; } = Vector3.one;
 
         internal override bool Raycast(Vector3 origin, Vector3 dir, out float distance, out Vector3 normal)
         {
@@ -75,8 +75,8 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
+        [field: SerializeField] public Vector3 center { get; set; }
+        [field: SerializeField] public float radius { get; set; } = 0.5f;
 
         internal override bool Raycast(Vector3 origin, Vector3 dir, out float distance, out Vector3 normal)
         {

@@ -154,7 +154,7 @@ public class KitBashTests
     [Fact]
     public void StepHipDataAlternatesFeetStartingRightInFrontAndLeftBehind()
     {
-        Engine.Unload();
+        Scene.Load("KitBash");
         Transform T(string name) => new GameObject(name).transform;
         var (left, right, hip, target) = (T("l"), T("r"), T("h"), T("t"));
         target.position = new Vector3(1, 0, 0);

@@ -5,18 +5,21 @@ public class PatternCastTests
 {
     static readonly PatternRaycaster raycaster = new PatternRaycaster(1 << 8, QueryTriggerInteraction.Ignore);
 
+    /// <summary>Casts run far above the Sandbox's level, at O, against these boxes.</summary>
+    static readonly Vector3 O = new Vector3(0, 100, 0);
+
     static void Boxes(params (Vector3 min, Vector3 max)[] boxes)
     {
-        Engine.Unload();
+        Scene.Load("Sandbox");
         foreach (var (min, max) in boxes)
         {
             var go = new GameObject("Box", typeof(BoxCollider)) { layer = 8 };
-            go.transform.position = (min + max) / 2;
+            go.transform.position = O + (min + max) / 2;
             go.GetComponent<BoxCollider>().size = max - min;
         }
     }
 
-    static HookCastHitInfo Hook() => raycaster.HookCast(Vector3.zero, Vector3.right, Vector3.down, 1, 1, 1, 1);
+    static HookCastHitInfo Hook() => raycaster.HookCast(O, Vector3.right, Vector3.down, 1, 1, 1, 1);
 
     [Fact]
     public void HookCastFindsTheWallAheadWithItsShank()
@@ -35,7 +38,7 @@ public class PatternCastTests
         var hit = Hook();
         Assert.False(hit.IsHitShank || hit.IsHitBend || hit.IsHitGap);
         Assert.True(hit.IsHitBite);
-        Assert.Equal(new Vector3(0.5f, -1, 0), hit.HitBite.point);
+        Scene.Near(O + new Vector3(0.5f, -1, 0), hit.HitBite.point, 1e-4f);
         Assert.Equal(Vector3.right, hit.HitBite.normal);
     }
 
@@ -46,7 +49,7 @@ public class PatternCastTests
         var hit = Hook();
         Assert.False(hit.IsHitShank || hit.IsHitBend || hit.IsHitBite);
         Assert.True(hit.IsHitGap);
-        Assert.Equal(new Vector3(0, -0.6f, 0), hit.HitGap.point);
+        Scene.Near(O + new Vector3(0, -0.6f, 0), hit.HitGap.point, 1e-4f);
 
         Boxes();
         hit = Hook();
@@ -57,11 +60,11 @@ public class PatternCastTests
     public void SplitCastReportsTheDirectionAsRightAndTheReverseAsLeft()
     {
         Boxes((new Vector3(2, -1, -1), new Vector3(3, 1, 1)));
-        var hit = raycaster.SplitCast(Vector3.zero, Vector3.right * 5, 3);
+        var hit = raycaster.SplitCast(O, Vector3.right * 5, 3);
         Assert.True(hit.IsHitRight);
         Assert.False(hit.IsHitLeft);
         Assert.Equal(2f, hit.HitRight.distance, 4);
-        hit = raycaster.SplitCast(Vector3.zero, Vector3.left, 3);
+        hit = raycaster.SplitCast(O, Vector3.left, 3);
         Assert.True(hit.IsHitLeft && !hit.IsHitRight);
     }
 
@@ -69,18 +72,18 @@ public class PatternCastTests
     public void StepCastKeepsTheLastHitBeforeTheFloorRunsOut()
     {
         Boxes((new Vector3(1, -1, -1), new Vector3(5, 0, 1)));
-        var hit = raycaster.StepCast(new Vector3(0, 1, 0), Vector3.right, 10, Vector3.down, 2, 5);
+        var hit = raycaster.StepCast(O + new Vector3(0, 1, 0), Vector3.right, 10, Vector3.down, 2, 5);
         Assert.True(hit.HasHit);
         Assert.True(hit.IsInterrupted);
-        Assert.Equal(new Vector3(4, 0, 0), hit.LastValidHit.point);
+        Scene.Near(O + new Vector3(4, 0, 0), hit.LastValidHit.point, 1e-4f);
 
         Boxes((new Vector3(1, -1, -1), new Vector3(20, 0, 1)));
-        hit = raycaster.StepCast(new Vector3(0, 1, 0), Vector3.right, 10, Vector3.down, 2, 5);
+        hit = raycaster.StepCast(O + new Vector3(0, 1, 0), Vector3.right, 10, Vector3.down, 2, 5);
         Assert.True(hit.HasHit && !hit.IsInterrupted);
-        Assert.Equal(new Vector3(8, 0, 0), hit.LastValidHit.point);
+        Scene.Near(O + new Vector3(8, 0, 0), hit.LastValidHit.point, 1e-4f);
 
         Boxes();
-        hit = raycaster.StepCast(new Vector3(0, 1, 0), Vector3.right, 10, Vector3.down, 2, 5);
+        hit = raycaster.StepCast(O + new Vector3(0, 1, 0), Vector3.right, 10, Vector3.down, 2, 5);
         Assert.False(hit.HasHit || hit.IsInterrupted);
     }
 
@@ -88,12 +91,12 @@ public class PatternCastTests
     public void TrajectCastFindsWhereAThrowLandsOrMisses()
     {
         Boxes((new Vector3(-10, -1, -1), new Vector3(10, 0, 1)));
-        var hit = raycaster.TrajectCast(new Vector3(0, 5, 0), new Vector3(1, 0, 0), new Vector3(0, -10, 0));
+        var hit = raycaster.TrajectCast(O + new Vector3(0, 5, 0), new Vector3(1, 0, 0), new Vector3(0, -10, 0));
         Assert.True(hit.IsHit);
-        Assert.Equal(0f, hit.Hit.point.y, 4);
+        Assert.Equal(100f, hit.Hit.point.y, 4);
         Assert.InRange(hit.Hit.point.x, 0.5f, 1.5f);
 
         Boxes();
-        Assert.False(raycaster.TrajectCast(new Vector3(0, 5, 0), new Vector3(1, 0, 0), new Vector3(0, -10, 0)).IsHit);
+        Assert.False(raycaster.TrajectCast(O + new Vector3(1000, 5, 0), new Vector3(1, 0, 0), new Vector3(0, -10, 0)).IsHit);
     }
 }

@@ -32,12 +32,12 @@ namespace Opsive.UltimateCharacterController.Character.Abilities
 
         public bool Enabled { get => m_Enabled; set { m_Enabled = value; if (!value && IsActive) StopAbility(true); } }
         public bool IsActive { get; private set; }
-        public int Index { get; private set; }
+        internal int Index { get; private set; }
         public virtual bool IsConcurrent => false;
         public float LongPressDuration => m_LongPressDuration;
-        public string InputName => GetType().GetCustomAttribute<DefaultInputName>(true)?.InputName;
-        public AbilityStartType StartType => GetType().GetCustomAttribute<DefaultStartType>(true)?.StartType ?? AbilityStartType.Manual;
-        public AbilityStopType StopType => GetType().GetCustomAttribute<DefaultStopType>(true)?.StopType ?? AbilityStopType.Manual;
+        internal string InputName => GetType().GetCustomAttribute<DefaultInputName>(true)?.InputName;
+        internal AbilityStartType StartType => GetType().GetCustomAttribute<DefaultStartType>(true)?.StartType ?? AbilityStartType.Manual;
+        internal AbilityStopType StopType => GetType().GetCustomAttribute<DefaultStopType>(true)?.StopType ?? AbilityStopType.Manual;
 
         internal void Initialize(UltimateCharacterLocomotion locomotion, int index)
         {

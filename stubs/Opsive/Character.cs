@@ -123,7 +123,7 @@ namespace Opsive.UltimateCharacterController.Character
             return true;
         }
 
-        public bool TryStopAbility(Ability ability, bool force = false)
+        internal bool TryStopAbility(Ability ability, bool force = false)
         {
             if (!ability.IsActive || !force && !ability.CanStopAbility()) return false;
             ability.SetActive(false, force);

@@ -106,14 +106,7 @@ namespace Opsive.UltimateCharacterController.Utility
     [Serializable]
     public class AnimationEventTrigger
     {
-        public bool WaitForAnimationEvent;
-        public float Duration;
-
-        public AnimationEventTrigger(bool useAnimationEvent, float duration)
-        {
-            WaitForAnimationEvent = useAnimationEvent;
-            Duration = duration;
-        }
+        public AnimationEventTrigger(bool useAnimationEvent, float duration) { }
     }
 
     [AttributeUsage(AttributeTargets.Property)]

@@ -7,8 +7,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
     public class CameraTarget
     {
         public Transform TargetTransform;
-        public float TargetInfluenceH = 1, TargetInfluenceV = 1;
-        public Vector2 TargetOffset;
     }
 
     public class ProCamera2D : MonoBehaviour
@@ -19,7 +17,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 
         public CameraTarget AddCameraTarget(Transform target, float targetInfluenceH = 1, float targetInfluenceV = 1, float duration = 0, Vector2 targetOffset = default)
         {
-            var cameraTarget = new CameraTarget { TargetTransform = target, TargetInfluenceH = targetInfluenceH, TargetInfluenceV = targetInfluenceV, TargetOffset = targetOffset };
+            var cameraTarget = new CameraTarget { TargetTransform = target };
             CameraTargets.Add(cameraTarget);
             return cameraTarget;
         }

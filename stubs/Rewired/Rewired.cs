@@ -13,7 +13,7 @@ namespace Rewired
         internal static readonly List<Action> actions = new List<Action>();
         static readonly List<Player> all = new List<Player>();
         public static PlayerHelper players { get; } = new PlayerHelper();
-        public static float LongPressTime = 1f;
+        internal const float LongPressTime = 1f;
 
         static ReInput()
         {
@@ -83,7 +83,7 @@ namespace Rewired
         public bool GetButtonDown(int action) => GetButton(action) && !wasPressed.Contains(action);
         public bool GetButtonUp(int action) => wasPressed.Contains(action) && !GetButton(action);
         public bool GetButtonLongPress(int action) => GetButtonTimedPress(action, ReInput.LongPressTime);
-        public bool GetButtonTimedPress(int action, float time) => GetButton(action) && Time.unscaledTime - heldSince[action] >= time - 1e-4f;
+        internal bool GetButtonTimedPress(int action, float time) => GetButton(action) && Time.unscaledTime - heldSince[action] >= time - 1e-4f;
         public float GetAxis(int action) => Enabled(action) && raw.TryGetValue(action, out var v) ? v : 0;
 
         public bool GetButton(string action) => GetButton(Id(action));

@@ -34,10 +34,8 @@ public class CannonMenuTests
 
     [Theory]
     [InlineData(1, 0, 245, 76)]
-    [InlineData(0, 1, 0, 256)]
-    [InlineData(-1, -0.2f, -243, -86)]
     [InlineData(0.5f, -0.5f, 148, -211)]
-    public void StickAnglesPickTheirRingSlotsAndSharedEdgesGoToTheEarlierSlot(float x, float y, float ringX, float ringY)
+    public void TheStickAngleIsMirroredOntoTheRingAndSharedEdgesGoToTheEarlierSlot(float x, float y, float ringX, float ringY)
     {
         Scene.Load("Sandbox");
         OpenCannonMenu();

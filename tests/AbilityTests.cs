@@ -40,6 +40,18 @@ public class AbilityTests
     }
 
     [Fact]
+    public void AGlideStartedWhileRisingKeepsNormalGravityUntilTheApex()
+    {
+        Scene.Load("Sandbox");
+        Scene.Run("frames 1", "tap Jump", "frames 2", "down Glide", "frames 1");
+        Assert.True(Active<Glide>());
+        Assert.True(Fall(4) < 0);
+        Assert.True(Scene.Hero.GravityForce < -0.03f);
+        Scene.Run("frames 20");
+        Assert.InRange(Scene.Hero.GravityForce, -0.03f, 0);
+    }
+
+    [Fact]
     public void DroneLiftsWithVerticalInputAndItsReleaseRestoresTheAcceleration()
     {
         Scene.Load("Sandbox");
@@ -85,6 +97,14 @@ public class AbilityTests
         Scene.Run("frames 120");
         Assert.True(Scene.Hero.Grounded);
         Assert.False(Active<Dash>());
+    }
+
+    [Fact]
+    public void DashWithoutInputGoesTheWayTheHeroLastStartedMoving()
+    {
+        Scene.Load("Sandbox");
+        Scene.Run("frames 1", "axis Horizontal -1", "frames 10", "axis Horizontal 0", "frames 40", "tap Dash", "frames 2");
+        Assert.True(Scene.Hero.Velocity.x < -5);
     }
 
     [Fact]

@@ -17,6 +17,14 @@ public class JumpTests
         return top;
     }
 
+    /// <summary>How far a tap of Jump lifts the hero over the next six frames.</summary>
+    static float Lift()
+    {
+        float y = Scene.Hero.transform.position.y;
+        Scene.Run("tap Jump", "frames 6");
+        return Scene.Hero.transform.position.y - y;
+    }
+
     static bool Active<T>() where T : Opsive.UltimateCharacterController.Character.Abilities.Ability => Scene.Hero.IsAbilityTypeActive<T>();
 
     [Fact]
@@ -42,15 +50,9 @@ public class JumpTests
     {
         Scene.Load("Sandbox");
         Scene.Run("frames 1", "tap Jump", "frames 12");
-        float y = Scene.Hero.transform.position.y;
-        Scene.Run("tap Jump", "frames 6");
-        Assert.True(Scene.Hero.transform.position.y > y + 0.2f);
-        y = Scene.Hero.transform.position.y;
-        Scene.Run("tap Jump", "frames 6");
-        Assert.True(Scene.Hero.transform.position.y > y + 0.2f);
-        y = Scene.Hero.transform.position.y;
-        Scene.Run("tap Jump", "frames 6");
-        Assert.True(Scene.Hero.transform.position.y < y);
+        Assert.True(Lift() > 0.2f);
+        Assert.True(Lift() > 0.2f);
+        Assert.True(Lift() < 0);
     }
 
     [Fact]
@@ -58,17 +60,14 @@ public class JumpTests
     {
         Scene.Load("Sandbox");
         Scene.Hero.GetAbility<TripleJump>().Enabled = false;
-        Scene.Run("frames 1", "tap Jump", "frames 12", "tap Jump", "frames 6");
-        float y = Scene.Hero.transform.position.y;
-        Scene.Run("tap Jump", "frames 6");
-        Assert.True(Scene.Hero.transform.position.y < y);
+        Scene.Run("frames 1", "tap Jump", "frames 12");
+        Assert.True(Lift() > 0.2f);
+        Assert.True(Lift() < 0);
 
         Scene.Run("frames 120");
         Scene.Hero.GetAbility<DoubleJump>().Enabled = false;
         Scene.Run("tap Jump", "frames 12");
-        y = Scene.Hero.transform.position.y;
-        Scene.Run("tap Jump", "frames 6");
-        Assert.True(Scene.Hero.transform.position.y < y);
+        Assert.True(Lift() < 0);
     }
 
     [Fact]
@@ -77,9 +76,7 @@ public class JumpTests
         Scene.Load("Sandbox");
         Engine.SetField(Scene.Hero.GetAbility<CoreJump>(), "m_RecurrenceDelay", 1f);
         Scene.Run("frames 1", "tap Jump", "frames 12");
-        float y = Scene.Hero.transform.position.y;
-        Scene.Run("tap Jump", "frames 6");
-        Assert.True(Scene.Hero.transform.position.y < y);
+        Assert.True(Lift() < 0);
     }
 
     [Fact]

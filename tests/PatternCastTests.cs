@@ -22,38 +22,28 @@ public class PatternCastTests
     static HookCastHitInfo Hook() => raycaster.HookCast(O, Vector3.right, Vector3.down, 1, 1, 1, 1);
 
     [Fact]
-    public void HookCastFindsTheWallAheadWithItsShank()
+    public void HookCastFindsAWallAheadTheSideOfALedgeOrTheGapUnderAThinPlatform()
     {
         Boxes((new Vector3(0.5f, -2, -1), new Vector3(1.5f, 2, 1)));
         var hit = Hook();
         Assert.True(hit.IsHitShank);
         Assert.Equal(0.5f, hit.HitShank.distance, 4);
         Assert.Equal(Vector3.left, hit.HitShank.normal);
-    }
 
-    [Fact]
-    public void HookCastBitesTheSideOfALedgeItWalksOff()
-    {
         Boxes((new Vector3(-5, -5, -1), new Vector3(0.5f, -0.5f, 1)));
-        var hit = Hook();
-        Assert.False(hit.IsHitShank || hit.IsHitBend || hit.IsHitGap);
-        Assert.True(hit.IsHitBite);
+        hit = Hook();
+        Assert.Equal((false, false, true, false), (hit.IsHitShank, hit.IsHitBend, hit.IsHitBite, hit.IsHitGap));
         Scene.Near(O + new Vector3(0.5f, -1, 0), hit.HitBite.point, 1e-4f);
         Assert.Equal(Vector3.right, hit.HitBite.normal);
-    }
 
-    [Fact]
-    public void HookCastFindsTheGapUnderAThinPlatformAndMissesInTheOpen()
-    {
         Boxes((new Vector3(-5, -0.6f, -1), new Vector3(0.5f, -0.5f, 1)));
-        var hit = Hook();
-        Assert.False(hit.IsHitShank || hit.IsHitBend || hit.IsHitBite);
-        Assert.True(hit.IsHitGap);
+        hit = Hook();
+        Assert.Equal((false, false, false, true), (hit.IsHitShank, hit.IsHitBend, hit.IsHitBite, hit.IsHitGap));
         Scene.Near(O + new Vector3(0, -0.6f, 0), hit.HitGap.point, 1e-4f);
 
         Boxes();
         hit = Hook();
-        Assert.False(hit.IsHitShank || hit.IsHitBend || hit.IsHitBite || hit.IsHitGap);
+        Assert.Equal((false, false, false, false), (hit.IsHitShank, hit.IsHitBend, hit.IsHitBite, hit.IsHitGap));
     }
 
     [Fact]

@@ -40,7 +40,6 @@ namespace Rewired
     public class PlayerHelper
     {
         public Player GetPlayer(string name) => ReInput.GetPlayer(p => p.name == name);
-        public Player GetPlayer(int id) => ReInput.GetPlayer(p => p.id == id);
     }
 
     public class Player
@@ -48,7 +47,7 @@ namespace Rewired
         readonly Dictionary<int, float> raw = new Dictionary<int, float>();
         readonly HashSet<int> pressed = new HashSet<int>(), wasPressed = new HashSet<int>();
         readonly Dictionary<int, float> heldSince = new Dictionary<int, float>();
-        public int id { get; }
+        internal int id { get; }
         public string name { get; }
         public ControllerHelper controllers { get; } = new ControllerHelper();
 

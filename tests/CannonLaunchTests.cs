@@ -43,7 +43,9 @@ public class CannonLaunchTests
         Assert.Contains("focus=Renlatia", status);
         Assert.False(Scene.Hero.IsAbilityTypeActive<Cannon>());
         var frozen = bot.transform.position;
-        status = Scene.Run("axis Horizontal 1", "frames 100", "axis Horizontal 0");
+        Scene.Run("axis Horizontal 1", "frames 10");
+        Scene.Near(frozen, bot.transform.position);
+        status = Scene.Run("frames 90", "axis Horizontal 0");
         Assert.True(Scene.Hero.transform.position.x > 6);
         Assert.Contains("slots=0", status);
         Assert.Contains("focus=Renlatia", status);

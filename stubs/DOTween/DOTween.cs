@@ -11,7 +11,7 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public enum Ease { Linear, OutQuad, OutExpo }
     public enum PathType { Linear, CubicBezier }
-    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
+    public enum PathMode { Sidescroller2D }
     public enum RotateMode { Fast, FastBeyond360 }
 
     public class Tween

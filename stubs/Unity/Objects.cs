@@ -29,7 +29,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Engine.Destroy(obj);
 
         public static T Instantiate<T>(T original) where T : Object => Clone(original, null, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Clone(original, parent, position, rotation);
 
@@ -76,7 +75,6 @@ namespace UnityEngine
         public bool activeSelf { get; internal set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy) && !destroyed;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes, true) { }
         public GameObject(string name, params Type[] types) : this(name, types, true) { }
 
@@ -257,7 +255,7 @@ namespace UnityEngine
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsDefined(typeof(SerializeField), true)
-                        || t.Namespace != "UnityEngine" && (f.IsPublic || f.IsDefined(typeof(SerializeReference), true))))
+                        || t.Namespace != "UnityEngine" && f.IsPublic))
                         yield return f;
         }
 

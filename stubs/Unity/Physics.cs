@@ -104,7 +104,6 @@ namespace UnityEngine
     public static class Physics
     {
         public static int defaultSolverVelocityIterations { get; set; } = 6;
-        public static bool queriesHitTriggers { get; set; } = true;
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         internal static void Reset() => touching.Clear();
@@ -120,7 +119,7 @@ namespace UnityEngine
             hitInfo = default;
             var dir = direction.normalized;
             if (dir == Vector3.zero) return false;
-            bool hitTriggers = query == QueryTriggerInteraction.Collide || query == QueryTriggerInteraction.UseGlobal && queriesHitTriggers;
+            bool hitTriggers = query != QueryTriggerInteraction.Ignore;
             bool found = false;
             foreach (var c in Colliders())
             {

@@ -49,7 +49,7 @@ public static class SceneBuilder
             Rewired.ReInput.AddAction((int)f.GetValue(null), info.friendlyName, category);
         }
         var player = typeof(RewiredConsts.Player).GetField("Player0");
-        Rewired.ReInput.AddPlayer((int)player.GetValue(null), player.GetCustomAttribute<Rewired.Dev.PlayerIdFieldInfo>().friendlyName, RewiredConsts.Category.Default);
+        Rewired.ReInput.AddPlayer(player.GetCustomAttribute<Rewired.Dev.PlayerIdFieldInfo>().friendlyName, RewiredConsts.Category.Default);
     }
 
     static GameObject Make(string name, Transform parent, Vector3 local, params Type[] components)

@@ -23,13 +23,8 @@ namespace Opsive.UltimateCharacterController.Character.MovementTypes
 
 namespace Opsive.UltimateCharacterController.ThirdPersonController.Character.MovementTypes
 {
-    /// <summary>Moves on the x axis and turns the character to face its horizontal input.</summary>
     [Serializable]
-    public class Pseudo3D : Opsive.UltimateCharacterController.Character.MovementTypes.MovementType
-    {
-        public override float GetDeltaYawRotation(float characterHorizontalMovement, float characterForwardMovement, float cameraHorizontalMovement, float cameraVerticalMovement) =>
-            characterHorizontalMovement == 0 ? 0 : characterHorizontalMovement > 0 ? 90 : -90;
-    }
+    public class Pseudo3D : Opsive.UltimateCharacterController.Character.MovementTypes.MovementType { }
 }
 
 namespace Opsive.UltimateCharacterController.Character

@@ -1,4 +1,4 @@
-// Stand-in for Rewired: players by name and id, actions by id and name, buttons, long press and axes, and map
+// Stand-in for Rewired: players by name, actions by id and name, buttons, long press and axes, and map
 // categories switched on and off (an action in a category that is off reads as released). The host presses actions.
 using System;
 using System.Collections.Generic;
@@ -25,9 +25,9 @@ namespace Rewired
         public static void AddAction(int id, string name, int category) => actions.Add(new Action { id = id, name = name, category = category });
 
         /// <summary>Host call: declares a player; maps of the given categories start enabled.</summary>
-        public static Player AddPlayer(int id, string name, params int[] enabledCategories)
+        public static Player AddPlayer(string name, params int[] enabledCategories)
         {
-            var player = new Player(id, name);
+            var player = new Player(name);
             foreach (var c in enabledCategories) player.controllers.maps.SetMapsEnabled(true, c);
             all.Add(player);
             return player;
@@ -47,11 +47,10 @@ namespace Rewired
         readonly Dictionary<int, float> raw = new Dictionary<int, float>();
         readonly HashSet<int> pressed = new HashSet<int>(), wasPressed = new HashSet<int>();
         readonly Dictionary<int, float> heldSince = new Dictionary<int, float>();
-        internal int id { get; }
         public string name { get; }
         public ControllerHelper controllers { get; } = new ControllerHelper();
 
-        internal Player(int id, string name) { this.id = id; this.name = name; }
+        internal Player(string name) { this.name = name; }
 
         /// <summary>Host call: holds an action at a value (1 or 0 for buttons) until set again.</summary>
         public void SetAction(string action, float value)

@@ -13,7 +13,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform => collider?.transform;
     }
 
     public abstract class Collider : Component

@@ -134,6 +134,16 @@ public class AbilityTests
         Scene.Load("Sandbox");
         Assert.Contains("timescale=1", Scene.Run("frames 1", "tap Jump", "frames 8", "down Bash", "frames 2"));
         Assert.False(Active<Bash>());
+
+        Scene.Load("Sandbox");
+        Scene.Hero.transform.position = new Vector3(-2, 0.5f, 0);
+        var other = new GameObject("Other", typeof(BoxCollider));
+        other.GetComponent<BoxCollider>().isTrigger = true;
+        other.transform.position = new Vector3(-2, 1.7f, 0);
+        Scene.Run("frames 1", "tap Jump", "frames 7");
+        other.transform.position = new Vector3(-2, 50, 0);
+        Scene.Run("frames 1", "down Bash", "frames 2");
+        Assert.True(Active<Bash>());
     }
 
     [Theory]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Opsive.UltimateCharacterController.Character;
 using Renlatia.Character.Abilities;
@@ -6,6 +7,7 @@ using Renlatia.Character.Abilities.Mobility;
 using UnityEngine;
 using Xunit;
 using EventHandler = Opsive.UltimateCharacterController.Events.EventHandler;
+using Object = UnityEngine.Object;
 
 public class CannonLaunchTests
 {
@@ -128,6 +130,36 @@ public class CannonLaunchTests
         Assert.True(selector.IsSelectable());
         EventHandler.ExecuteEvent(ControllableCharacterEvents.CharacterFocusRemove, a, CharacterSwitchTypes.Recover);
         Assert.False(selector.IsSelectable());
+    }
+
+    [Fact]
+    public void DestroyedListenersNoLongerHandleLaunchOrFocusEvents()
+    {
+        Scene.Load("Sandbox");
+        var selector = Scene.Find("ControllableCharacterManager").GetComponent<ControllableCharacterSelector>();
+        Object.Destroy(Scene.Find("Main Camera").GetComponent<CameraManager>());
+        Object.Destroy(selector);
+        Launch();
+        Assert.Contains("slots=1", Program.Status());
+        Assert.Contains("focus=Renlatia ", Program.Status());
+        Assert.Single((List<Transform>)Engine.GetField(selector, "targets"));
+
+        Scene.Load("Sandbox");
+        Object.Destroy(Scene.Find("ControllableCharacterManager").GetComponent<ControllableCharactersManager>());
+        Launch();
+        Assert.Empty(Scene.Find("Spawned").transform.Cast<Transform>());
+        Assert.Contains("slots=0", Program.Status());
+
+        Scene.Load("Sandbox");
+        var hero = Scene.Hero.gameObject;
+        Launch();
+        int stops = 0;
+        EventHandler.RegisterEvent(hero, AbilityEvents.OnCannonStop, () => stops++);
+        Object.Destroy(hero);
+        for (int i = 0; i < 60; i++) Engine.Frame();
+        Scene.Run("tap Link");
+        Engine.Frame();
+        Assert.Equal(0, stops);
     }
 
     [Fact]

@@ -44,6 +44,15 @@ public class CannonMenuTests
     }
 
     [Fact]
+    public void ThePanelReadsNoInputBeforeItIsFirstShown()
+    {
+        Scene.Load("Sandbox");
+        Scene.Find("Canvas/CannonMenuState").SetActive(true);
+        Scene.Run("frames 2");
+        Assert.Equal("HUDState", Scene.Ui);
+    }
+
+    [Fact]
     public void ACentredStickKeepsTheLastFocusAndCursor()
     {
         Scene.Load("Sandbox");

@@ -16,8 +16,11 @@ public class ClingTests
         Scene.Run("axis Horizontal 1");
         for (int i = 0; i < 40 && !Active<CoreCling>(); i++) Scene.Run("frames 1");
         Assert.True(Active<CoreCling>());
-        Scene.Run("frames 20");
+        for (int i = 0; i < 20 && Active<CoreCling>(); i++) Scene.Run("frames 1");
         Assert.False(Active<CoreCling>());
+        Scene.Near(Vector3.right, Scene.Hero.GravityDirection);
+        Assert.True(Scene.Hero.MotorThrottle.y > 0);
+        Scene.Run("frames 10");
         Assert.Equal(90f, Hero.eulerAngles.z, 2);
         Scene.Near(Vector3.left, Hero.up);
         Scene.Near(Vector3.right, Scene.Hero.GravityDirection);
@@ -100,6 +103,17 @@ public class ClingTests
         Scene.Run("axis Horizontal 1", "frames 80");
         Assert.Equal(0f, Mathf.Min(Hero.eulerAngles.z, 360 - Hero.eulerAngles.z), 0);
         Scene.Near(Vector3.down, Scene.Hero.GravityDirection);
+    }
+
+    [Fact]
+    public void ConsoleLogJoinsItsArgumentsAndLogsANullAsEmpty()
+    {
+        var output = new System.IO.StringWriter();
+        var standard = System.Console.Out;
+        System.Console.SetOut(output);
+        try { global::Console.Log("hp", null, 3); }
+        finally { System.Console.SetOut(standard); }
+        Assert.Equal("hp  3", output.ToString().TrimEnd());
     }
 
     [Fact]

@@ -37,6 +37,7 @@ public class KitBashTests
 
         Scene.Run("tap F9", "frames 1");
         Assert.Contains("main camera-1.png", Files());
+        Assert.Null(Camera.main.targetTexture);
         File.Delete(SceneBuilder.ScreenshotFolder + "main camera-1.png");
         Scene.Run("tap F9", "frames 1");
         Assert.Equal(5, Files().Length);
@@ -117,6 +118,17 @@ public class KitBashTests
         }
         Assert.InRange(high, 0.02f, 0.045f);
         Assert.InRange(low, -0.045f, -0.02f);
+    }
+
+    [Fact]
+    public void AWalkerTurnedToWalkAlongZKeepsItsFeetAtTheirSideOffsets()
+    {
+        Scene.Load("KitBash");
+        Scene.Find("Robot").transform.rotation = Quaternion.Euler(0, -90, 0);
+        Scene.Run("frames 60");
+        var steps = Scene.Find("Robot Sources/Steps").transform;
+        Assert.True(steps.Find("Front Right").position.z > 3);
+        Assert.All(steps.Cast<Transform>(), s => Assert.Equal(0.3f, Mathf.Abs(s.position.x), 3));
     }
 
     [Fact]

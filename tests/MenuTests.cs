@@ -87,6 +87,20 @@ public class MenuTests
     }
 
     [Fact]
+    public void SwitchesWithinTheSwitchTimeKeepTheShownPanelAndOnlyTheNewestInputMaps()
+    {
+        Scene.Load("Sandbox");
+        Scene.Run("tap PauseSelect", "frames 20", "tap UINextMenu", "frames 2", "tap UIPrevMenu", "frames 20");
+        Assert.Equal("MapMenuState", Scene.Ui);
+        Assert.True(Scene.Find("Canvas/MapMenuState").activeSelf);
+        Assert.Equal(1f, Scene.Find("Canvas/MapMenuState").GetComponent<CanvasGroup>().alpha);
+
+        Scene.Run("tap UINextMenu", "frames 2", "tap UIResumeSelect", "frames 30", "down UICancel", "frames 1");
+        Assert.Equal("HUDState", Scene.Ui);
+        Assert.False(Rewired.ReInput.players.GetPlayer("Player").GetButton("UICancel"));
+    }
+
+    [Fact]
     public void PauseAndResumeReachEveryCharacterThatJoined()
     {
         Scene.Load("Sandbox");

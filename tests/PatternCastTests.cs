@@ -56,6 +56,11 @@ public class PatternCastTests
         Assert.Equal(2f, hit.HitRight.distance, 4);
         hit = raycaster.SplitCast(O, Vector3.left, 3);
         Assert.True(hit.IsHitLeft && !hit.IsHitRight);
+
+        var trigger = new GameObject("Trigger", typeof(BoxCollider)) { layer = 8 };
+        trigger.transform.position = O + Vector3.left * 2;
+        trigger.GetComponent<BoxCollider>().isTrigger = true;
+        Assert.False(raycaster.SplitCast(O, Vector3.left, 3).IsHitRight);
     }
 
     [Fact]
@@ -84,6 +89,10 @@ public class PatternCastTests
         var hit = raycaster.TrajectCast(O + new Vector3(0, 5, 0), new Vector3(1, 0, 0), new Vector3(0, -10, 0));
         Assert.True(hit.IsHit);
         Assert.Equal(100f, hit.Hit.point.y, 4);
+        Assert.InRange(hit.Hit.point.x, 0.5f, 1.5f);
+
+        hit = raycaster.TrajectCast(O + new Vector3(0, 0.01f, 0), new Vector3(1, 5, 0), new Vector3(0, -10, 0), isFromEdge: true);
+        Assert.True(hit.IsHit);
         Assert.InRange(hit.Hit.point.x, 0.5f, 1.5f);
 
         Boxes();

@@ -9,6 +9,7 @@ public class AbstractPanel : MonoBehaviour
 {
     protected Player playerInput;
     protected CanvasGroup canvasGroup;
+    private Tween transitionOut;
     
     private void Awake()
     {
@@ -32,15 +33,17 @@ public class AbstractPanel : MonoBehaviour
     
     protected virtual void TransitionIn()
     {
+        transitionOut.Kill();
         canvasGroup.DOFade(1, 0.2f).Play();
     }
 
     /// <summary>
-    /// A TransitionIn started before this fade ends does not stop the OnComplete deactivation.
+    /// A TransitionIn started before this fade ends kills it, so the OnComplete deactivation does
+    /// not run.
     /// </summary>
     protected virtual void TransitionOut()
     {
-        canvasGroup.DOFade(0, 0.2f).Play().OnComplete(OnTransitionOutComplete);
+        transitionOut = canvasGroup.DOFade(0, 0.2f).Play().OnComplete(OnTransitionOutComplete);
     }
 
     protected virtual void OnTransitionOutComplete()

@@ -23,6 +23,19 @@ public class CameraManager : MonoBehaviour
         );
     }
 
+    private void OnDestroy()
+    {
+        EventHandler.UnregisterEvent<Transform, CharacterSwitchTypes>(
+            ControllableCharacterEvents.CharacterFocusAdd,
+            OnCharacterFocusAdd
+        );
+
+        EventHandler.UnregisterEvent<Transform, CharacterSwitchTypes>(
+            ControllableCharacterEvents.CharacterFocusRemove,
+            OnCharacterFocusRemove
+        );
+    }
+
     private void OnCharacterFocusAdd(Transform transform, CharacterSwitchTypes type)
     {
         // Adds a target only if it is missing, so the same focus event twice does not stack

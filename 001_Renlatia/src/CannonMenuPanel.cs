@@ -11,7 +11,8 @@ public class CannonMenuPanel : AbstractPanel
     private void Update()
     {
         // Runs even during the fade-out; playerInput stays null until the panel is first
-        // activated.
+        // activated, and nothing is read until then.
+        if (playerInput == null) return;
         ProcessAxisInput();
         ProcessButtonInput();
     }

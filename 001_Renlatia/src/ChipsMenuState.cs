@@ -12,8 +12,8 @@ public class ChipsMenuState : AbstractResumeGameMenuState
     {
         base.update(deltaTime);
         // This runs after the base check, so a resume pressed in the same frame changes state
-        // first and this check can still change it again.
-        ProcessAdvanceableInput();
+        // first, and this check is skipped once this state has ended.
+        if (_machine.currentState == this) ProcessAdvanceableInput();
     }
 
     public override void end()

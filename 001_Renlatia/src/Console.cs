@@ -7,12 +7,12 @@ public static class Console
     /// </summary>
     public static void Log (params object[] a)
     {
-        string text = a[0].ToString();
+        string text = Convert.ToString(a[0]);
 
         for (int i = 1; i < a.Length; i++)
         {
             text += " ";
-            text += a[i].ToString();
+            text += Convert.ToString(a[i]);
         }
 
         UnityEngine.Debug.Log(text);

@@ -27,6 +27,19 @@ public class ControllableCharacterSelector : MonoBehaviour
         );
     }
 
+    private void OnDestroy()
+    {
+        EventHandler.UnregisterEvent<Transform, CharacterSwitchTypes>(
+            ControllableCharacterEvents.CharacterFocusAdd,
+            OnCharacterFocusAdd
+        );
+
+        EventHandler.UnregisterEvent<Transform, CharacterSwitchTypes>(
+            ControllableCharacterEvents.CharacterFocusRemove,
+            OnCharacterFocusRemove
+        );
+    }
+
     public bool IsSelectable()
     {
         // With only the hero in the list there is nothing to switch to.

@@ -37,6 +37,22 @@ public class ControllableCharactersManager : MonoBehaviour
         droneSpawner = GetComponents<ControllableCharacterSpawner>()[1];
     }
 
+    private void OnDestroy()
+    {
+        EventHandler.UnregisterEvent<Transform, Vector2, ControllableCharacterSlotSO>(
+            AbilityEvents.OnCannonLaunchBot, OnCannonLaunchBot
+        );
+        EventHandler.UnregisterEvent<Transform, Vector2, ControllableCharacterSlotSO>(
+            AbilityEvents.OnCannonLaunchDrone, OnCannonLaunchDrone
+        );
+        EventHandler.UnregisterEvent<Transform>(
+            AbilityEvents.OnRecoverBot, OnRecoverBot
+        );
+        EventHandler.UnregisterEvent<Transform>(
+            AbilityEvents.OnLinkLaunch, OnLinkLaunch
+        );
+    }
+
     private void Swap(CharacterSwitchTypes type, Transform add, Transform remove)
     {
         // Focus is added to the new character before it is removed from the old one, so listeners

@@ -20,6 +20,14 @@ public class GamePlayManager : MonoBehaviour
         EventHandler.RegisterEvent<UltimateCharacterLocomotion>(AppEvents.OnPauseableJoin, OnPauseableJoin);
         EventHandler.RegisterEvent<UltimateCharacterLocomotion>(AppEvents.OnPauseableDrop, OnPauseableDrop);
     }
+
+    private void OnDestroy()
+    {
+        EventHandler.UnregisterEvent(AppEvents.OnGamePause, OnGamePause);
+        EventHandler.UnregisterEvent(AppEvents.OnGameResume, OnGameResume);
+        EventHandler.UnregisterEvent<UltimateCharacterLocomotion>(AppEvents.OnPauseableJoin, OnPauseableJoin);
+        EventHandler.UnregisterEvent<UltimateCharacterLocomotion>(AppEvents.OnPauseableDrop, OnPauseableDrop);
+    }
     
     private void OnGamePause()
     {

@@ -11,7 +11,7 @@ public class InventoryMenuState : AbstractResumeGameMenuState
     public override void update(float deltaTime)
     {
         base.update(deltaTime);
-        ProcessAdvanceableInput();
+        if (_machine.currentState == this) ProcessAdvanceableInput();
     }
 
     public override void end()

@@ -11,8 +11,8 @@ public class MapMenuState : AbstractResumeGameMenuState
     public override void update(float deltaTime)
     {
         base.update(deltaTime);
-        // Runs after the base resume check in the same frame.
-        ProcessAdvanceableInput();
+        // Runs after the base resume check in the same frame, unless that check left this state.
+        if (_machine.currentState == this) ProcessAdvanceableInput();
     }
 
     public override void end()

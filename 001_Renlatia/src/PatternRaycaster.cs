@@ -55,19 +55,19 @@ public class PatternRaycaster
         //-------------------------------------------------------------
         bool isHitShank = Physics.Raycast(
             origin, direction.normalized, out RaycastHit hitShank,
-            maxDistanceShank, layerMask
+            maxDistanceShank, layerMask, queryTriggerInteraction
         );
         // All four rays are always cast; a hit on one never shortens or skips the next.
         bool isHitBend = Physics.Raycast(
             lineStart, bendDirection.normalized, out RaycastHit hitBend,
-            maxDistanceBend, layerMask
+            maxDistanceBend, layerMask, queryTriggerInteraction
         );
         bool isHitBite = Physics.Raycast(
             lineMiddle, -direction.normalized, out RaycastHit hitBite,
-            maxDistanceBite, layerMask
+            maxDistanceBite, layerMask, queryTriggerInteraction
         );
         bool isHitGap = Physics.Raycast(lineEnd, -bendDirection.normalized, out RaycastHit hitGap,
-            maxDistanceGap, layerMask);
+            maxDistanceGap, layerMask, queryTriggerInteraction);
 
         //	Collision Detection
         //-------------------------------------------------------------
@@ -91,8 +91,8 @@ public class PatternRaycaster
 
         //	Cast
         //-------------------------------------------------------------
-        bool isHit1 = Physics.Raycast(origin, direction1, out RaycastHit hit1, maxDistance, layerMask);
-        bool isHit2 = Physics.Raycast(origin, -direction1, out RaycastHit hit2, maxDistance, layerMask);
+        bool isHit1 = Physics.Raycast(origin, direction1, out RaycastHit hit1, maxDistance, layerMask, queryTriggerInteraction);
+        bool isHit2 = Physics.Raycast(origin, -direction1, out RaycastHit hit2, maxDistance, layerMask, queryTriggerInteraction);
 
         //	Collision Detection
         //-------------------------------------------------------------
@@ -132,7 +132,7 @@ public class PatternRaycaster
             stepLine += stepVector;
             // initialHit is overwritten by every probe, hit or miss, so after the loop it holds
             // the final probe's result.
-            if (Physics.Raycast(stepLine, stepDirection, out initialHit, maxStepDistance, layerMask))
+            if (Physics.Raycast(stepLine, stepDirection, out initialHit, maxStepDistance, layerMask, queryTriggerInteraction))
             {
                 isHit = true;
                 lastValidHit = initialHit;
@@ -159,7 +159,7 @@ public class PatternRaycaster
     }
 
     /// <summary>
-    /// Flight time: from an edge, 2·vy/gy; otherwise the time to fall to y = 0, e.g. vy 0, gy -10,
+    /// Flight time: from an edge, 2·vy/-gy; otherwise the time to fall to y = 0, e.g. vy 0, gy -10,
     /// origin.y 5 gives 1 s.
     /// </summary>
     public TrajectCastHitInfo TrajectCast(
@@ -173,7 +173,7 @@ public class PatternRaycaster
         //	Cast Start Position
         //-------------------------------------------------------------
         float flightDurationSeconds = isFromEdge
-            ? (2.0f * velocity.y / gravity.y)
+            ? (2.0f * velocity.y / -gravity.y)
             : Mathf.Abs((velocity.y + Mathf.Sqrt(velocity.y * velocity.y + 2.0f * -gravity.y * origin.y)) /
                         gravity.y);
         // Step size follows frame time, so the step count changes with frame rate; deltaTime 0.02
@@ -203,7 +203,7 @@ public class PatternRaycaster
 
             // Each ray reaches at most 1 unit along the step direction, whatever the step's
             // length.
-            isHit = Physics.Raycast(previousPosition, castDirection, out RaycastHit raycastHit, 1f, layerMask);
+            isHit = Physics.Raycast(previousPosition, castDirection, out RaycastHit raycastHit, 1f, layerMask, queryTriggerInteraction);
 
             previousPosition += stepVelocity;
 

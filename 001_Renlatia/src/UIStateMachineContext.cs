@@ -20,6 +20,7 @@ public class UIStateMachineContext : MonoBehaviour
     /// The same 0.2 s drives the input map switch delay and the backdrop fade.
     /// </summary>
     private float transitionTime = 0.2f;
+    private Tween inputSwitch;
 
     private void Awake()
     {
@@ -29,9 +30,10 @@ public class UIStateMachineContext : MonoBehaviour
     public void ActivateUIInput()
     {
         // The old map category is turned off at once and the new one only after the transition, so
-        // a press made during a fade reaches neither map.
+        // a press made during a fade reaches neither map. A newer switch kills the pending one.
         playerInput.controllers.maps.SetMapsEnabled(false, 0);
-        DOVirtual.DelayedCall(transitionTime, () =>
+        inputSwitch.Kill();
+        inputSwitch = DOVirtual.DelayedCall(transitionTime, () =>
         {
             playerInput.controllers.maps.SetMapsEnabled(true, 2);
         }).Play();
@@ -40,7 +42,8 @@ public class UIStateMachineContext : MonoBehaviour
     public void ActivateGameplayInput()
     {
         playerInput.controllers.maps.SetMapsEnabled(false, 2);
-        DOVirtual.DelayedCall(transitionTime, () =>
+        inputSwitch.Kill();
+        inputSwitch = DOVirtual.DelayedCall(transitionTime, () =>
         {
             playerInput.controllers.maps.SetMapsEnabled(true, 0);
         }).Play();

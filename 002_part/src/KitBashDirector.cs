@@ -15,6 +15,7 @@ public class KitBashDirector : MonoBehaviour
   private RuntimeScreenshot runtimeScreenshot;
 
   private List<Camera> cameras;
+  private float cameraTopY;
 
   private void Awake()
   {
@@ -51,6 +52,7 @@ public class KitBashDirector : MonoBehaviour
       cameraTop,
       cameraAction
     };
+    cameraTopY = cameraTop.transform.position.y;
   }
 
   /// <summary>
@@ -80,13 +82,13 @@ public class KitBashDirector : MonoBehaviour
   }
 
   /// <summary>
-  /// Profile and front cameras are set to offsetY in height, while the top camera is raised by
-  /// offsetY on every press, so repeated presses stack.
+  /// Profile and front cameras are set to offsetY in height, while the top camera sits offsetY
+  /// above its starting height.
   /// </summary>
   private void UpdateCameraPositions()
   {
     cameraProfile.transform.position = new Vector3(cameraProfile.transform.position.x, offsetY, cameraProfile.transform.position.z);
     cameraFront.transform.position = new Vector3(cameraFront.transform.position.x, offsetY, cameraFront.transform.position.z);
-    cameraTop.transform.position = new Vector3(cameraTop.transform.position.x, cameraTop.transform.position.y + offsetY, cameraTop.transform.position.z);
+    cameraTop.transform.position = new Vector3(cameraTop.transform.position.x, cameraTopY + offsetY, cameraTop.transform.position.z);
   }
 }

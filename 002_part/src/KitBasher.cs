@@ -106,6 +106,7 @@ public class KitBasher : MonoBehaviour
     // A container is made per type even when there are no hits, so an empty named group still
     // appears under KitBash.
     var container = new GameObject(type);
+    container.transform.parent = kitBash.transform;
 
     foreach (var hit in hits)
     {

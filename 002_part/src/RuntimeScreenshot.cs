@@ -39,7 +39,8 @@ public class RuntimeScreenshot : MonoBehaviour
 
   private void TakeScreenshot(Camera cam)
   {
-    // The camera keeps rendering into this texture afterwards.
+    // The camera's own target is put back afterwards.
+    RenderTexture cameraTargetTexture = cam.targetTexture;
     cam.targetTexture = renderTexture;
 
     RenderTexture activeRenderTexture = RenderTexture.active;
@@ -53,6 +54,7 @@ public class RuntimeScreenshot : MonoBehaviour
     Image.Apply();
 
     RenderTexture.active = activeRenderTexture;
+    cam.targetTexture = cameraTargetTexture;
 
     byte[] bytes = Image.EncodeToPNG();
     // Texture2D is not garbage collected on its own, so each capture destroys it.

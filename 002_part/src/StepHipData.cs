@@ -26,13 +26,13 @@ public class StepHipData
   }
 
   /// <summary>
-  /// The step reaches ahead along the source's forward by its world z, so the length depends on
-  /// where the source sits in the world.
+  /// The step reaches out along the source's forward by its local z, its offset in the sources
+  /// container, wherever the walker stands in the world.
   /// </summary>
   public Vector3 GetNextStepPosition()
   {
     Transform source = GetNextStepSource();
-    Vector3 size = source.transform.forward * source.position.z;
+    Vector3 size = source.transform.forward * source.localPosition.z;
 
     return targetHip.position + size;
   }

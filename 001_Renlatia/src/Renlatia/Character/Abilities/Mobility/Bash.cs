@@ -210,8 +210,9 @@ namespace Renlatia.Character.Abilities.Mobility
 
         private void OnAbilityColliderTriggerExit(Collider sourceCollider, Collider targetCollider)
         {
-            // Any exit reported by the body collider clears the flag, whatever the target's layer.
-            if (bodyBoxCollider == sourceCollider)
+            // Only a layer 15 target leaving the body collider clears the flag.
+            if (bodyBoxCollider == sourceCollider
+                && targetCollider.gameObject.layer == 15)
             {
                 hasValidBashTrigger = false;
             }

@@ -43,6 +43,13 @@ namespace Renlatia.Character.Abilities.Mobility
             reenableDelay = new ElapsedTimeFrame(0.5f);
         }
 
+        public override void OnDestroy()
+        {
+            base.OnDestroy();
+
+            EventHandler.UnregisterEvent<Transform, CharacterSwitchTypes>(ControllableCharacterEvents.CharacterFocusAdd, OnCharacterFocusAdd);
+        }
+
         /// <summary>
         /// Order matters: the frozen check comes first so that a launched character ignores the
         /// cancel buttons.

@@ -158,8 +158,10 @@ namespace Renlatia.Character.Abilities.Mobility
             var angleRotation = angle * (locomotor.IsLastInputLeftToRight ? 1 : -1);
             if (GetIsShankCling())
             {
-                // Shank turns go the opposite way to bite and gap turns for the same facing.
+                // Shank turns go the opposite way to bite and gap turns for the same facing, and
+                // so does the velocity.
                 angleRotation *= -1;
+                motorThrottleRefreshAngle *= -1;
             }
             Vector3 endRotation = new Vector3(0, 0, m_Transform.localRotation.eulerAngles.z - angleRotation);
             this.endRotation = endRotation;
@@ -214,9 +216,8 @@ namespace Renlatia.Character.Abilities.Mobility
         }
         private void OnTweenCompleteStay()
         {
-            // Gravity now points into the surface clung to, taken from the bite normal for every
-            // cling type.
-            m_CharacterLocomotion.GravityDirection = -hookCastHitInfo.HitBite.normal;
+            // Gravity now points into the surface clung to, taken from the hit of this cling type.
+            m_CharacterLocomotion.GravityDirection = -(GetIsShankCling() ? hookCastHitInfo.HitShank : GetIsGapCling() ? hookCastHitInfo.HitGap : hookCastHitInfo.HitBite).normal;
             hookCastHitInfo.Clear();
         }
         protected override void OnTweenComplete()

@@ -41,6 +41,13 @@ namespace Renlatia.Character.Abilities.Mobility
             Opsive.UltimateCharacterController.Events.EventHandler.RegisterEvent<bool>(m_GameObject, "OnCharacterMoving", OnMoving);
         }
 
+        /// <summary>
+        /// Keeps the last direction while input reverses without the moving state changing.
+        /// </summary>
+        public override void InactiveUpdate() {
+            OnMoving(m_CharacterLocomotion.Moving);
+        }
+
         public override void Update() {
             if (m_DashApplied)
             {

@@ -45,6 +45,13 @@ namespace Renlatia.Character.Abilities.Mobility
             EventHandler.RegisterEvent<Transform, CharacterSwitchTypes>(ControllableCharacterEvents.CharacterFocusAdd, OnCharacterFocusAdd);
         }
 
+        public override void OnDestroy()
+        {
+            base.OnDestroy();
+
+            EventHandler.UnregisterEvent<Transform, CharacterSwitchTypes>(ControllableCharacterEvents.CharacterFocusAdd, OnCharacterFocusAdd);
+        }
+
         /// <summary>
         /// The frozen check comes before the pause check, so a launched character stays locked even
         /// when gameplay is paused.

@@ -51,15 +51,15 @@ public class AbstractResumeGameMenuState : SKState<UIStateMachineContext>
 
     private void ProcessResumableInput()
     {
-        var isCircleTap = _context.playerInput.GetButtonDown(38);
-        var isSelectButtonTap = _context.playerInput.GetButtonDown(37);
+        var isCircleTap = _context.playerInput.GetButtonDown(RewiredConsts.Action.UIResumeStart);
+        var isSelectButtonTap = _context.playerInput.GetButtonDown(RewiredConsts.Action.UIResumeSelect);
         var isResumableSelect = GetIsResumableSelectState();
 
         // Circle closes any of these menus; Select closes only Map, Chips and Inventory.
         var isResumable = isCircleTap || (isSelectButtonTap && isResumableSelect);
-        var isPause = _context.playerInput.GetButtonDown(17);
+        var isCancel = _context.playerInput.GetButtonDown(RewiredConsts.Action.UICancel);
         
-        if (isResumable || isPause)
+        if (isResumable || isCancel)
         {
             // The HUD state is entered first, so resume fires after gameplay input has been
             // requested.

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Radial cannon menu: the stick moves the focus ring, and button 16 commits the choice.
+/// Radial cannon menu: the stick moves the focus ring, and UISelectFocused commits the choice.
 /// </summary>
 public class CannonMenuPanel : AbstractPanel
 {
@@ -19,8 +19,8 @@ public class CannonMenuPanel : AbstractPanel
     
     private void ProcessAxisInput()
     {
-        var horizontal = playerInput.GetAxis(22);
-        var vertical = playerInput.GetAxis(23);
+        var horizontal = playerInput.GetAxis(RewiredConsts.Action.UIHorizontal);
+        var vertical = playerInput.GetAxis(RewiredConsts.Action.UIVertical);
 
         cursorContainer.UpdateAngle(horizontal, vertical);
         selectionRing.UpdateAngle(horizontal, vertical);
@@ -30,7 +30,7 @@ public class CannonMenuPanel : AbstractPanel
     {
         // Only the selected ability changes here; closing the menu is left to the state's resume
         // input.
-        var isResumable = playerInput.GetButtonDown(16);
+        var isResumable = playerInput.GetButtonDown(RewiredConsts.Action.UISelectFocused);
         
         if (isResumable)
         {

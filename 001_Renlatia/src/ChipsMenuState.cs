@@ -1,5 +1,5 @@
 /// <summary>
-/// From Chips, button 41 moves right to Inventory.
+/// From Chips, UIPrevMenu moves right to Inventory.
 /// </summary>
 public class ChipsMenuState : AbstractResumeGameMenuState
 {
@@ -23,7 +23,7 @@ public class ChipsMenuState : AbstractResumeGameMenuState
     
     private void ProcessAdvanceableInput()
     {
-        if (_context.playerInput.GetButtonDown(41))
+        if (_context.playerInput.GetButtonDown(RewiredConsts.Action.UIPrevMenu))
         {
             _machine.changeState<InventoryMenuState>();
         }

@@ -43,9 +43,9 @@ public class HUDState : SKState<UIStateMachineContext>
     {
         // After a bot or drone launch the cannon long-press cannot reopen the cannon menu, which
         // stops the held press that fired the launch from pausing the game again.
-        var cannonButton = _context.playerInput.GetButtonLongPress(30) && !isIgnoreSpawnPause;
-        var mapButton = _context.playerInput.GetButtonDown(31);
-        var cancelButton = _context.playerInput.GetButtonDown(32);
+        var cannonButton = _context.playerInput.GetButtonLongPress(RewiredConsts.Action.PauseCannon) && !isIgnoreSpawnPause;
+        var mapButton = _context.playerInput.GetButtonDown(RewiredConsts.Action.PauseSelect);
+        var cancelButton = _context.playerInput.GetButtonDown(RewiredConsts.Action.PauseStart);
 
         if (cannonButton)
         {

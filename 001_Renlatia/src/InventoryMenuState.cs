@@ -1,5 +1,5 @@
 /// <summary>
-/// Inventory sits between Chips (40, left) and Map (41, right).
+/// Inventory sits between Chips (UINextMenu, left) and Map (UIPrevMenu, right).
 /// </summary>
 public class InventoryMenuState : AbstractResumeGameMenuState
 {
@@ -21,8 +21,8 @@ public class InventoryMenuState : AbstractResumeGameMenuState
 
     private void ProcessAdvanceableInput()
     {
-        var rb = _context.playerInput.GetButtonDown(41);
-        var lb = _context.playerInput.GetButtonDown(40);
+        var rb = _context.playerInput.GetButtonDown(RewiredConsts.Action.UIPrevMenu);
+        var lb = _context.playerInput.GetButtonDown(RewiredConsts.Action.UINextMenu);
         
         // When both buttons are pressed in the same frame, right wins.
         if (rb)

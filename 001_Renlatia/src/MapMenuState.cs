@@ -1,5 +1,5 @@
 /// <summary>
-/// From Map, button 40 moves left to Inventory.
+/// From Map, UINextMenu moves left to Inventory.
 /// </summary>
 public class MapMenuState : AbstractResumeGameMenuState
 {
@@ -22,7 +22,7 @@ public class MapMenuState : AbstractResumeGameMenuState
 
     private void ProcessAdvanceableInput()
     {
-        if (_context.playerInput.GetButtonDown(40))
+        if (_context.playerInput.GetButtonDown(RewiredConsts.Action.UINextMenu))
         {
             _machine.changeState<InventoryMenuState>();
         }

@@ -31,21 +31,21 @@ public class UIStateMachineContext : MonoBehaviour
     {
         // The old map category is turned off at once and the new one only after the transition, so
         // a press made during a fade reaches neither map. A newer switch kills the pending one.
-        playerInput.controllers.maps.SetMapsEnabled(false, 0);
+        playerInput.controllers.maps.SetMapsEnabled(false, RewiredConsts.Category.Default);
         inputSwitch.Kill();
         inputSwitch = DOVirtual.DelayedCall(transitionTime, () =>
         {
-            playerInput.controllers.maps.SetMapsEnabled(true, 2);
+            playerInput.controllers.maps.SetMapsEnabled(true, RewiredConsts.Category.UI);
         }).Play();
     }
 
     public void ActivateGameplayInput()
     {
-        playerInput.controllers.maps.SetMapsEnabled(false, 2);
+        playerInput.controllers.maps.SetMapsEnabled(false, RewiredConsts.Category.UI);
         inputSwitch.Kill();
         inputSwitch = DOVirtual.DelayedCall(transitionTime, () =>
         {
-            playerInput.controllers.maps.SetMapsEnabled(true, 0);
+            playerInput.controllers.maps.SetMapsEnabled(true, RewiredConsts.Category.Default);
         }).Play();
     }
 

@@ -30,9 +30,9 @@ public class CannonMenuPanel : AbstractPanel
     {
         // Only the selected ability changes here; closing the menu is left to the state's resume
         // input.
-        var isResumable = playerInput.GetButtonDown(RewiredConsts.Action.UISelectFocused);
+        var isSelectFocused = playerInput.GetButtonDown(RewiredConsts.Action.UISelectFocused);
         
-        if (isResumable)
+        if (isSelectFocused)
         {
             selectionRing.UpdateSelectedCannonAbilitySO();
         }

@@ -45,7 +45,7 @@ public class HUDState : SKState<UIStateMachineContext>
         // stops the held press that fired the launch from pausing the game again.
         var cannonButton = _context.playerInput.GetButtonLongPress(RewiredConsts.Action.PauseCannon) && !isIgnoreSpawnPause;
         var mapButton = _context.playerInput.GetButtonDown(RewiredConsts.Action.PauseSelect);
-        var cancelButton = _context.playerInput.GetButtonDown(RewiredConsts.Action.PauseStart);
+        var pauseButton = _context.playerInput.GetButtonDown(RewiredConsts.Action.PauseStart);
 
         if (cannonButton)
         {
@@ -55,14 +55,14 @@ public class HUDState : SKState<UIStateMachineContext>
         {
             _machine.changeState<MapMenuState>();
         }
-        else if (cancelButton)
+        else if (pauseButton)
         {
             _machine.changeState<PauseMenuState>();
         }
 
         // One pause event however many buttons were pressed; the if/else order makes cannon win
-        // over map, and map over cancel.
-        if (cannonButton || mapButton || cancelButton)
+        // over map, and map over pause.
+        if (cannonButton || mapButton || pauseButton)
         {
             EventHandler.ExecuteEvent(AppEvents.OnGamePause);
         }

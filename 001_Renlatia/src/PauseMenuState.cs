@@ -1,5 +1,5 @@
 /// <summary>
-/// Opened by cancel from the HUD; all behaviour comes from the base class.
+/// Opened by PauseStart from the HUD; all behaviour comes from the base class.
 /// </summary>
 public class PauseMenuState : AbstractResumeGameMenuState
 {

@@ -49,16 +49,16 @@ public class RuntimeScreenshot : MonoBehaviour
 
     cam.Render();
 
-    Texture2D Image = new Texture2D(cam.targetTexture.width, cam.targetTexture.height);
-    Image.ReadPixels(new Rect(0, 0, cam.targetTexture.width, cam.targetTexture.height), 0, 0);
-    Image.Apply();
+    Texture2D image = new Texture2D(cam.targetTexture.width, cam.targetTexture.height);
+    image.ReadPixels(new Rect(0, 0, cam.targetTexture.width, cam.targetTexture.height), 0, 0);
+    image.Apply();
 
     RenderTexture.active = activeRenderTexture;
     cam.targetTexture = cameraTargetTexture;
 
-    byte[] bytes = Image.EncodeToPNG();
+    byte[] bytes = image.EncodeToPNG();
     // Texture2D is not garbage collected on its own, so each capture destroys it.
-    Destroy(Image);
+    Destroy(image);
 
     var filename = cam.name.ToLower() + "-" + iterationCount;
 

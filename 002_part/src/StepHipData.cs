@@ -32,9 +32,9 @@ public class StepHipData
   public Vector3 GetNextStepPosition()
   {
     Transform source = GetNextStepSource();
-    Vector3 size = source.transform.forward * source.localPosition.z;
+    Vector3 offset = source.transform.forward * source.localPosition.z;
 
-    return targetHip.position + size;
+    return targetHip.position + offset;
   }
 
   public void Step(Vector3 position)

@@ -41,10 +41,10 @@ namespace Renlatia.Character.Abilities.Mobility
                 // positive side.
                 var position = m_Transform.TransformPoint(offsetX * Mathf.Sign(m_CharacterLocomotion.InputVector.y), offsetY, 0);
                 var backPosition = m_Transform.TransformPoint(offsetX * -Mathf.Sign(m_CharacterLocomotion.InputVector.y), offsetY, 0);
-                var hasEface = Physics.Raycast(position, -m_CharacterLocomotion.Up, out var eface, offsetDistance, m_CharacterLayerManager.SolidObjectLayers, QueryTriggerInteraction.Ignore);
-                if (hasEface) Debug.DrawRay(position, -m_CharacterLocomotion.Up.normalized * offsetDistance, Color.yellow, 0.05f, false);
-                var hasRenalt = Physics.Raycast(backPosition, -m_CharacterLocomotion.Up, out var renalt, offsetDistance, m_CharacterLayerManager.SolidObjectLayers, QueryTriggerInteraction.Ignore);
-                if (hasRenalt) Debug.DrawRay(backPosition, -m_CharacterLocomotion.Up.normalized * offsetDistance, Color.cyan, 0.05f, false);
+                var hasFrontHit = Physics.Raycast(position, -m_CharacterLocomotion.Up, out var frontHit, offsetDistance, m_CharacterLayerManager.SolidObjectLayers, QueryTriggerInteraction.Ignore);
+                if (hasFrontHit) Debug.DrawRay(position, -m_CharacterLocomotion.Up.normalized * offsetDistance, Color.yellow, 0.05f, false);
+                var hasBackHit = Physics.Raycast(backPosition, -m_CharacterLocomotion.Up, out var backHit, offsetDistance, m_CharacterLayerManager.SolidObjectLayers, QueryTriggerInteraction.Ignore);
+                if (hasBackHit) Debug.DrawRay(backPosition, -m_CharacterLocomotion.Up.normalized * offsetDistance, Color.cyan, 0.05f, false);
                 
                 var ledgePosition = m_Transform.TransformPoint(ledgeOffsetX, offsetY, 0);
                 // Ledge probes are shorter and sit closer in. A hit replaces the default Up
@@ -68,7 +68,7 @@ namespace Renlatia.Character.Abilities.Mobility
                 // With neither main probe hitting, world up and the slower turn speed win over any
                 // ledge result. With one hit, that hit's normal wins; with both, the ledge result
                 // or Up stays.
-                if (!hasEface && !hasRenalt)
+                if (!hasFrontHit && !hasBackHit)
                 {
                     m_RotationSpeed = rotationSpeedAirborne;
                     normal = Vector3.up;
@@ -76,13 +76,13 @@ namespace Renlatia.Character.Abilities.Mobility
                 else
                 {
                     m_RotationSpeed = rotationSpeedGrounded;
-                    if (!hasEface)
+                    if (!hasFrontHit)
                     {
-                        normal = renalt.normal;
+                        normal = backHit.normal;
                     }
-                    else if (!hasRenalt)
+                    else if (!hasBackHit)
                     {
-                        normal = eface.normal;
+                        normal = frontHit.normal;
                     }
                 }
 

@@ -24,11 +24,11 @@ namespace Renlatia.Character.Abilities.Mobility
         }
         public override bool CanInputStopAbility(PlayerInput playerInput)
         {
-            // Despite the names, the first flag is grounded but stopped and the second is
-            // airborne; either ends the cling, as does releasing the button.
-            bool isWallClinging = m_CharacterLocomotion.Grounded && !m_CharacterLocomotion.Moving;
-            bool isTouchingGround = !m_CharacterLocomotion.Grounded;
-            return m_CharacterLocomotion.isActiveAndEnabled && (isWallClinging || isTouchingGround) || !playerInput.GetButton("Cling");
+            // Standing still on the ground or being airborne ends the cling, as does releasing the
+            // button.
+            bool isStandingStill = m_CharacterLocomotion.Grounded && !m_CharacterLocomotion.Moving;
+            bool isAirborne = !m_CharacterLocomotion.Grounded;
+            return m_CharacterLocomotion.isActiveAndEnabled && (isStandingStill || isAirborne) || !playerInput.GetButton("Cling");
         }
     }
 }

@@ -399,17 +399,17 @@ namespace Renlatia.Character.Abilities.Mobility
 
         public override void UpdatePosition()
         {
-            // num is the per-frame vertical change: damping of the existing external force plus
-            // any hold force.
-            float num = 0f;
-            float num2 = m_CharacterLocomotion.TimeScaleSquared * Time.timeScale * m_CharacterLocomotion.FramerateDeltaTime;
+            // verticalForce is the per-frame vertical change: damping of the existing external
+            // force plus any hold force.
+            float verticalForce = 0f;
+            float scaledDeltaTime = m_CharacterLocomotion.TimeScaleSquared * Time.timeScale * m_CharacterLocomotion.FramerateDeltaTime;
             if (m_ForceDamping > 0f)
             {
                 Vector3 localExternalForce = m_CharacterLocomotion.LocalExternalForce;
                 // Divides the current vertical external force by (1 + damping * time scale); with
-                // y = 0.3, damping 0.08 and scale 1 the new value is about 0.278, so num is about
-                // -0.022.
-                num = localExternalForce.y / (1f + m_ForceDamping * num2) - localExternalForce.y;
+                // y = 0.3, damping 0.08 and scale 1 the new value is about 0.278, so verticalForce is
+                // about -0.022.
+                verticalForce = localExternalForce.y / (1f + m_ForceDamping * scaledDeltaTime) - localExternalForce.y;
             }
 
             // Hold force builds only until the jump button is released and is paused while Bash is
@@ -419,11 +419,11 @@ namespace Renlatia.Character.Abilities.Mobility
                 m_HoldForce += m_ForceHold;
                 // Adds ForceHold each frame, then damps: from 0 with 0.005 and damping 0.5 at
                 // scale 1 it becomes 0.0033, then about 0.0056, settling toward 0.01.
-                m_HoldForce /= 1f + m_ForceDampingHold * num2;
-                num += m_HoldForce;
+                m_HoldForce /= 1f + m_ForceDampingHold * scaledDeltaTime;
+                verticalForce += m_HoldForce;
             }
 
-            ApplyJump(num, 1, false);
+            ApplyJump(verticalForce, 1, false);
         }
 
         protected override void AbilityStopped(bool force)
@@ -455,9 +455,9 @@ namespace Renlatia.Character.Abilities.Mobility
 
                 // If that launch path hits traversable geometry within 4 units, the jump falls
                 // back to pushing along the surface normal at 0.4 strength.
-                var isInAir = Physics.Raycast(m_CharacterLocomotion.transform.position, initialDirection, out var hit, 4f, GetTraversableMask());
+                var isPathBlocked = Physics.Raycast(m_CharacterLocomotion.transform.position, initialDirection, out _, 4f, GetTraversableMask());
 
-                direction = isInAir ? m_CharacterLocomotion.Up * 0.4f : initialDirection;
+                direction = isPathBlocked ? m_CharacterLocomotion.Up * 0.4f : initialDirection;
             }
 
             return direction;

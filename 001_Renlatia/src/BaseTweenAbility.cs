@@ -1,3 +1,4 @@
+using DG.Tweening;
 using Opsive.UltimateCharacterController.Character;
 using Opsive.UltimateCharacterController.Character.MovingPlatforms;
 using UnityEngine;
@@ -13,8 +14,8 @@ public abstract class BaseTweenAbility : BaseAbility
     protected Vector3 endRotation;
     protected Vector3 initialMotorThrottle;
 
-    protected DG.Tweening.Tween tweenPosition;
-    protected DG.Tweening.Tween tweenRotation;
+    protected Tween tweenPosition;
+    protected Tween tweenRotation;
 
     protected delegate void OnTweenCompleteStay();
 
@@ -66,8 +67,8 @@ public abstract class BaseTweenAbility : BaseAbility
     /// </summary>
     protected void CancelTween(OnTweenCompleteStay del)
     {
-        DG.Tweening.TweenExtensions.Kill(tweenPosition, false);
-        DG.Tweening.TweenExtensions.Kill(tweenRotation, false);
+        tweenPosition.Kill(false);
+        tweenRotation.Kill(false);
 
         OnTweenComplete(del, true);
     }

@@ -179,7 +179,7 @@ public class PatternRaycaster
         // Step size follows frame time, so the step count changes with frame rate; deltaTime 0.02
         // with 2 iterations gives 0.01 s steps, 100 for a 1 s flight.
         float deltaSeconds = Time.deltaTime / Physics.defaultSolverVelocityIterations;
-        float simulationStepCount = (float)(flightDurationSeconds / deltaSeconds);
+        float simulationStepCount = flightDurationSeconds / deltaSeconds;
         // Both are per-step displacements, so adding stepGravity each step adds one step of
         // gravity to the velocity.
         Vector3 stepGravity = gravity * deltaSeconds * deltaSeconds;

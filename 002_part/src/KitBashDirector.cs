@@ -39,8 +39,8 @@ public class KitBashDirector : MonoBehaviour
 
   private void InitAttachedComponentRefs()
   {
-    kitBasher = GetComponent(typeof(KitBasher)) as KitBasher;
-    runtimeScreenshot = GetComponent(typeof(RuntimeScreenshot)) as RuntimeScreenshot;
+    kitBasher = GetComponent<KitBasher>();
+    runtimeScreenshot = GetComponent<RuntimeScreenshot>();
   }
 
   private void InitCameras()

@@ -32,7 +32,7 @@ public class KitBasher : MonoBehaviour
 
   private void InitAttachedComponentRefs()
   {
-    spawnPointGenerator = GetComponent(typeof(KitBashPointSpawner)) as KitBashPointSpawner;
+    spawnPointGenerator = GetComponent<KitBashPointSpawner>();
   }
 
   private void InitKitBash()

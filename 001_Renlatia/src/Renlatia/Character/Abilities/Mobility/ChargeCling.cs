@@ -75,9 +75,8 @@ namespace Renlatia.Character.Abilities.Mobility
         private Vector3 GetTweenRotation()
         {
             // Flips the character 180 degrees about Z to stand on the ceiling.
-            Vector3 endRotation = new Vector3(0, 0, m_Transform.localRotation.eulerAngles.z - 180);
-            this.endRotation = endRotation;
-            return this.endRotation;
+            endRotation = new Vector3(0, 0, m_Transform.localRotation.eulerAngles.z - 180);
+            return endRotation;
         }
         private void ResetStartConditions()
         {

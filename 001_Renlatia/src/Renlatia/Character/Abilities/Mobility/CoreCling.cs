@@ -119,7 +119,7 @@ namespace Renlatia.Character.Abilities.Mobility
         }
         private Vector3[] GetTweenPath(float angle)
         {
-            Vector3 endPosition = Vector3.zero;
+            endPosition = Vector3.zero;
             Vector3 interpolate1 = Vector3.zero;
             Vector3 interpolate2 = Vector3.zero;
             if (GetIsShankCling())
@@ -145,7 +145,6 @@ namespace Renlatia.Character.Abilities.Mobility
                 interpolate1 = m_Transform.localPosition + endOffset;
                 interpolate2 = endPosition + endOffset;
             }
-            this.endPosition = endPosition;
             // With PathType.CubicBezier the first element is the target and the next two are its
             // control points.
             tweenPath[0] = endPosition;
@@ -163,9 +162,8 @@ namespace Renlatia.Character.Abilities.Mobility
                 angleRotation *= -1;
                 motorThrottleRefreshAngle *= -1;
             }
-            Vector3 endRotation = new Vector3(0, 0, m_Transform.localRotation.eulerAngles.z - angleRotation);
-            this.endRotation = endRotation;
-            return this.endRotation;
+            endRotation = new Vector3(0, 0, m_Transform.localRotation.eulerAngles.z - angleRotation);
+            return endRotation;
         }
         private void CheckCancelTweenAbility()
         {

@@ -92,10 +92,9 @@ namespace Renlatia.Character.Abilities.Mobility
             // In the air the dash uses world right; on the ground it uses the character's right,
             // which follows slopes and surfaces.
             Vector3 right = airTime.ElapsedAirTime > 0f ? Vector3.right : m_Transform.right;
-            Vector2 lastNormalizedVector = lastNormalizedInputVector;
             // With no horizontal input the dash goes toward the last nonzero horizontal input,
             // starting at right.
-            Vector3 direction = right * ((lastNormalizedVector.x > 0f) ? 1 : -1);
+            Vector3 direction = right * ((lastNormalizedInputVector.x > 0f) ? 1 : -1);
 
             Vector2 normalizedInputVector = m_CharacterLocomotion.InputVector.normalized;
 

@@ -129,7 +129,7 @@ namespace Renlatia.Character.Abilities.Mobility
 
             // Raised globally rather than on this character's object, passing the launching
             // transform.
-            EventHandler.ExecuteEvent<Transform>(AbilityEvents.OnLinkLaunch, m_Transform);
+            EventHandler.ExecuteEvent(AbilityEvents.OnLinkLaunch, m_Transform);
         }
 
         void OnCharacterFocusAdd(Transform transform, CharacterSwitchTypes type)
